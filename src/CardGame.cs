@@ -314,6 +314,8 @@ public class CardGame : MonoBehaviour
         NewOpponentCard.name = CardName;
         // The new opponent card is a fresh card back whose type is held only in its name.
         NewOpponentCard.transform.position = opponentOldCard.transform.position;
+        Destroy(opponentOldCard);
+        OpponentHand[PickACardAtRandom] = NewOpponentCard;
 
         // Clearing this flag after the redraw lets the next click play a round.
         mouseActive = false;
