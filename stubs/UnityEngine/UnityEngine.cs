@@ -210,15 +210,15 @@ namespace UnityEngine
     /// </summary>
     public static class Player
     {
-        public const float FrameTime = 1 / 64f;
+        const float FrameTime = 1 / 64f;
         public static readonly Dictionary<string, Action> Scenes = new Dictionary<string, Action>();
         public static readonly List<GameObject> Scene = new List<GameObject>();
         public static readonly List<string> Sounds = new List<string>();
-        public static readonly List<string> Labels = new List<string>();
+        internal static readonly List<string> Labels = new List<string>();
         public static string SceneName { get; private set; }
-        public static float Time { get; private set; }
         public static bool HasQuit;
         internal static string pendingScene;
+        static float time;
         static readonly List<Routine> routines = new List<Routine>();
 
         class Routine
@@ -239,7 +239,7 @@ namespace UnityEngine
             Labels.Clear();
             routines.Clear();
             SceneName = pendingScene = null;
-            Time = 0;
+            time = 0;
             HasQuit = false;
             Input.buttonDown = false;
         }
@@ -254,7 +254,7 @@ namespace UnityEngine
 
         public static void Frame()
         {
-            Time += FrameTime;
+            time += FrameTime;
             var behaviours = Scene.SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList();
             foreach (var behaviour in behaviours.Where(b => !b.started))
             {
@@ -263,7 +263,7 @@ namespace UnityEngine
             }
             foreach (var behaviour in behaviours.Where(b => Scene.Contains(b.gameObject))) behaviour.Call("Update");
             routines.RemoveAll(r => !Scene.Contains(r.owner.gameObject));
-            foreach (var routine in routines.Where(r => r.due <= Time).ToList()) Step(routine);
+            foreach (var routine in routines.Where(r => r.due <= time).ToList()) Step(routine);
             Labels.Clear();
             foreach (var behaviour in behaviours.Where(b => Scene.Contains(b.gameObject))) behaviour.Call("OnGUI");
             Input.buttonDown = false;
@@ -304,7 +304,7 @@ namespace UnityEngine
         static void Step(Routine routine)
         {
             if (!routine.body.MoveNext()) routines.Remove(routine);
-            else routine.due = Time + (routine.body.Current is WaitForSeconds wait ? wait.seconds : FrameTime);
+            else routine.due = time + (routine.body.Current is WaitForSeconds wait ? wait.seconds : FrameTime);
         }
 
         static void Load()
