@@ -61,8 +61,7 @@ public class CardGame : MonoBehaviour
             r.name = CardName;
             // Cards are spaced 2 apart starting at x=1, so a hand of 5 sits at x = 1, 3, 5, 7, 9
             // on y=1.
-            Vector3 v = new Vector3(i*2+1, 1, 0);
-            r.transform.position = v;
+            r.transform.position = new Vector3(i*2+1, 1, 0);
 
             Hand[i] = r;
             audio.PlayOneShot(CardSound);
@@ -79,8 +78,7 @@ public class CardGame : MonoBehaviour
             GameObject r = Instantiate(CardBack);
             r.name = CardName;
             // The opponent row uses the same x spacing as the player's but sits at y=8.
-            Vector3 v = new Vector3(i*2+1, 8, 0);
-            r.transform.position = v;
+            r.transform.position = new Vector3(i*2+1, 8, 0);
 
             OpponentHand[i] = r;
             audio.Play();
@@ -151,7 +149,7 @@ public class CardGame : MonoBehaviour
         int n;
         // "BadCard" is 7 characters, so Substring(7) leaves the type digit. For example,
         // "BadCard3" gives n=3 and shows BadCards[3]'s sprite.
-        bool isNumeric = int.TryParse(cardOpponentPlayed.name.Substring(7), out n);
+        int.TryParse(cardOpponentPlayed.name.Substring(7), out n);
         Sprite OpponentDisplayCard = BadCards[n].GetComponent<SpriteRenderer>().sprite;
         cardOpponentPlayed.GetComponent<SpriteRenderer>().sprite = OpponentDisplayCard;
 
@@ -166,9 +164,7 @@ public class CardGame : MonoBehaviour
     GameObject OpponentTurn(){
         // This picks an index from 0 to HandSize-1 in OpponentHand.
         PickACardAtRandom = Random.Range(0,HandSize);
-        GameObject randomCard = OpponentHand[PickACardAtRandom];
-        
-        return randomCard;
+        return OpponentHand[PickACardAtRandom];
     }
 
     /// <summary>
