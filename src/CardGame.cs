@@ -57,13 +57,13 @@ public class CardGame : MonoBehaviour
             // Random.Range with ints excludes the upper bound, so this yields 0..5.
             CardType = Random.Range(0,6);
             CardName = string.Format("GoodCard{0}", CardType);
-            GameObject r = Instantiate(GoodCards[CardType]);
-            r.name = CardName;
+            GameObject card = Instantiate(GoodCards[CardType]);
+            card.name = CardName;
             // Cards are spaced 2 apart starting at x=1, so a hand of 5 sits at x = 1, 3, 5, 7, 9
             // on y=1.
-            r.transform.position = new Vector3(i*2+1, 1, 0);
+            card.transform.position = new Vector3(i*2+1, 1, 0);
 
-            Hand[i] = r;
+            Hand[i] = card;
             audio.PlayOneShot(CardSound);
         }
 
@@ -75,12 +75,12 @@ public class CardGame : MonoBehaviour
             OpponentCards[i] = CardType;
             // The opponent's cards show only the back sprite; the name keeps the real type until
             // presentCards reveals it.
-            GameObject r = Instantiate(CardBack);
-            r.name = CardName;
+            GameObject card = Instantiate(CardBack);
+            card.name = CardName;
             // The opponent row uses the same x spacing as the player's but sits at y=8.
-            r.transform.position = new Vector3(i*2+1, 8, 0);
+            card.transform.position = new Vector3(i*2+1, 8, 0);
 
-            OpponentHand[i] = r;
+            OpponentHand[i] = card;
             audio.Play();
         }
     }
